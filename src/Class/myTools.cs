@@ -27,7 +27,7 @@ namespace firmwareFlasher.Class
         public static event Action? TokenUpdated;
 
         /// <summary>
-        /// Throws HttpRequestException carrying the status code on any non-success response. The
+        /// Throws HttpRequestException carrying the status code in its message on any non-success response. The
         /// message includes the response body.
         /// </summary>
         public static async Task<string> PostAsync(string rota, string json, string token = "")
@@ -44,7 +44,7 @@ namespace firmwareFlasher.Class
 
             if (!response.IsSuccessStatusCode)
             {
-                throw new HttpRequestException($"Erro {(int)response.StatusCode} ({response.StatusCode}): {retorno}", null, response.StatusCode);
+                throw new HttpRequestException($"Erro {(int)response.StatusCode} ({response.StatusCode}): {retorno}", null);
             }
 
             return retorno;
@@ -94,8 +94,7 @@ namespace firmwareFlasher.Class
                     {
                         throw new HttpRequestException(
                             $"Erro {(int)retryResponse.StatusCode} ({retryResponse.StatusCode}): {retryRetorno}",
-                            null,
-                            retryResponse.StatusCode);
+                            null);
                     }
 
                     return retryRetorno;
@@ -106,8 +105,7 @@ namespace firmwareFlasher.Class
             {
                 throw new HttpRequestException(
                     $"Erro {(int)response.StatusCode} ({response.StatusCode}): {retorno}",
-                    null,
-                    response.StatusCode);
+                    null);
             }
 
             return retorno;
@@ -376,9 +374,9 @@ namespace firmwareFlasher.Class
                     return $"HTTP {(int)response.StatusCode} ({response.StatusCode})";
                 }
 
-                await using (var origem = await response.Content.ReadAsStreamAsync())
+                using (var origem = await response.Content.ReadAsStreamAsync())
                 {
-                    await using var destino = new FileStream(
+                    using var destino = new FileStream(
                         caminhoTemporario,
                         FileMode.Create,
                         FileAccess.Write,
@@ -391,7 +389,8 @@ namespace firmwareFlasher.Class
                 }
 
                 // Overwrite lets a new download replace an existing file with the same name.
-                File.Move(caminhoTemporario, caminhoCompleto, overwrite: true);
+                File.Delete(caminhoCompleto);
+                File.Move(caminhoTemporario, caminhoCompleto);
 
                 return "Ok";
             }

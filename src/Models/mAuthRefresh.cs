@@ -1,0 +1,10 @@
+namespace firmwareFlasher.Models
+{
+    /// <summary>
+    /// Corpo do POST auth/refresh.
+    /// </summary>
+    public class mAuthRefresh
+    {
+        public string RefreshToken { get; set; } = string.Empty;
+    }
+}

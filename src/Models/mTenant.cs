@@ -1,0 +1,7 @@
+namespace firmwareFlasher.Models
+{
+    public class mTenant
+    {
+        public string Subdomain { get; set; } = string.Empty;
+    }
+}

@@ -1,0 +1,7 @@
+namespace firmwareFlasher.Models
+{
+    public class mUser
+    {
+        public string DisplayName { get; set; } = string.Empty;
+    }
+}
