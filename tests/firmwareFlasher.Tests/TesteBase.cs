@@ -1,0 +1,109 @@
+using firmwareFlasher;
+using System.Reflection;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace firmwareFlasher.Tests
+{
+    /// <summary>
+    /// Cada execução usa uma pasta temporária no lugar dos dados e das configurações do usuário
+    /// (o Mono lê XDG_DATA_HOME a cada chamada), e o ícone que titForm carrega é posto ao lado do
+    /// host de testes, que roda de dentro do SDK.
+    /// </summary>
+    public abstract class TesteBase
+    {
+        protected static readonly string pastaTeste =
+            Path.Combine(Path.GetTempPath(), "firmwareFlasher.Tests-" + Guid.NewGuid().ToString("N"));
+
+        static TesteBase()
+        {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", pastaTeste);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", pastaTeste);
+
+            var icone = Path.Combine(Application.StartupPath, "Icons", "firmware_flasher_usb.ico");
+            if (!File.Exists(icone))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(icone)!);
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Icons", "firmware_flasher_usb.ico"), icone);
+            }
+
+            frmMain.pathUserData = Path.Combine(pastaTeste, "UserData");
+            frmMain.pathFirmware = Path.Combine(pastaTeste, "Firmware") + Path.DirectorySeparatorChar;
+            frmMain.pathSPIFFS = Path.Combine(pastaTeste, "SPIFFS");
+            Directory.CreateDirectory(frmMain.pathUserData);
+            Directory.CreateDirectory(frmMain.pathFirmware);
+            Directory.CreateDirectory(frmMain.pathSPIFFS);
+        }
+
+        protected TesteBase()
+        {
+            frmMain.dadosAuth = null;
+            frmMain.servidorIdx = 0;
+        }
+
+        /// <summary>
+        /// Roda acao no primeiro form visível que satisfaz alvo assim que ele abrir, dentro do laço
+        /// modal que o mostrou. Se nenhum aparecer em 15 s, fecha o último form aberto, para que o
+        /// teste falhe em vez de travar.
+        /// </summary>
+        protected static void AoAbrir(Func<Form, bool> alvo, Action<Form> acao)
+        {
+            var limite = DateTime.Now.AddSeconds(15);
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && alvo(f));
+                if (form is null && DateTime.Now > limite)
+                {
+                    form = Application.OpenForms.Cast<Form>().LastOrDefault();
+                    acao = f => f.Close();
+                }
+
+                if (form is not null)
+                {
+                    timer.Stop();
+                    timer.Dispose();
+                    acao(form);
+                }
+            };
+            timer.Start();
+        }
+
+        /// <summary>
+        /// Fecha a próxima MessageBox e devolve o texto dela por meio de texto.
+        /// </summary>
+        protected static void FecharMensagem(Action<string> texto)
+        {
+            AoAbrir(f => f.GetType().Name == "MessageBoxForm", f =>
+            {
+                texto((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(f));
+                f.Close();
+            });
+        }
+
+        protected static T Controle<T>(Control pai, string nome) where T : Control
+        {
+            return (T)pai.Controls.Find(nome, true).Single();
+        }
+
+        protected static void Esperar(Func<bool> condicao)
+        {
+            var limite = DateTime.Now.AddSeconds(30);
+            while (!condicao() && DateTime.Now < limite)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        /// <summary>
+        /// Program.Main, como o executável o chama.
+        /// </summary>
+        protected static void RodarPrograma(params string[] args)
+        {
+            typeof(frmMain).Assembly.GetType("firmwareFlasher.Program")!
+                .GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static)!
+                .Invoke(null, [args]);
+        }
+    }
+}
