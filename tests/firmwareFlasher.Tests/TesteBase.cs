@@ -1,4 +1,6 @@
 using firmwareFlasher;
+using firmwareFlasher.Class;
+using firmwareFlasher.Forms;
 using System.Reflection;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -7,7 +9,8 @@ namespace firmwareFlasher.Tests
 {
     /// <summary>
     /// Cada execução usa uma pasta temporária no lugar dos dados e das configurações do usuário
-    /// (o Mono lê XDG_DATA_HOME a cada chamada), e o ícone que titForm carrega é posto ao lado do
+    /// (o Mono lê XDG_DATA_HOME a cada chamada; XDG_CONFIG_HOME fica, pois nele está o
+    /// certificado confiável da API substituta), e o ícone que titForm carrega é posto ao lado do
     /// host de testes, que roda de dentro do SDK.
     /// </summary>
     public abstract class TesteBase
@@ -18,7 +21,6 @@ namespace firmwareFlasher.Tests
         static TesteBase()
         {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", pastaTeste);
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", pastaTeste);
 
             var icone = Path.Combine(Application.StartupPath, "Icons", "firmware_flasher_usb.ico");
             if (!File.Exists(icone))
@@ -39,6 +41,7 @@ namespace firmwareFlasher.Tests
         {
             frmMain.dadosAuth = null;
             frmMain.servidorIdx = 0;
+            myTools.ReauthenticateAsync = null;
         }
 
         /// <summary>
@@ -94,6 +97,52 @@ namespace firmwareFlasher.Tests
                 Application.DoEvents();
                 Thread.Sleep(10);
             }
+        }
+
+        /// <summary>
+        /// Roda a tarefa com o contexto de sincronização das telas e processa as mensagens até ela
+        /// terminar, como o laço de mensagens do programa faria.
+        /// </summary>
+        protected static T Aguardar<T>(Func<Task<T>> acao)
+        {
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            var tarefa = acao();
+            Esperar(() => tarefa.IsCompleted);
+            return tarefa.GetAwaiter().GetResult();
+        }
+
+        protected static void Preencher(Form login, string empresa, string usuario, string senha)
+        {
+            var combos = login.Controls.OfType<ComboBox>().Where(c => c.Name != "cboServidor").OrderBy(c => c.Top).ToArray();
+            combos[0].Text = empresa;
+            combos[1].Text = usuario;
+            Controle<TextBox>(login, "txtSenha").Text = senha;
+        }
+
+        /// <summary>
+        /// Clica em Entrar num form de login aberto e espera a resposta: OK, ou os botões de volta.
+        /// </summary>
+        protected static DialogResult Entrar(Form login)
+        {
+            var entrar = Controle<Button>(login, "btnEntrar");
+            Aguardar(() =>
+            {
+                entrar.PerformClick();
+                return Task.FromResult(true);
+            });
+            Esperar(() => login.DialogResult == DialogResult.OK || entrar.Enabled);
+            return login.DialogResult;
+        }
+
+        /// <summary>
+        /// Entra pelo frmLogin com um usuário do arquivo de dados da API substituta.
+        /// </summary>
+        protected static void EntrarComoTecnico()
+        {
+            using var login = new frmLogin();
+            login.Show();
+            Preencher(login, "acme", "tecnico", "senha123");
+            Assert.Equal(DialogResult.OK, Entrar(login));
         }
 
         /// <summary>
