@@ -11,8 +11,11 @@ pid=
 trap '[ -z "$pid" ] || kill "$pid" 2>/dev/null; rm -rf "$tmp"' EXIT
 
 dotnet build "$aqui/ApiServer" -v q -nologo -clp:ErrorsOnly
+# The certificate is made once per user, outside the checkout, so every clone uses the one that
+# Mono already trusts.
+cert="${XDG_DATA_HOME:-$HOME/.local/share}/firmwareFlasher-stubs/cert"
 dotnet "$aqui/ApiServer/bin/Debug/net10.0/ApiServer.dll" \
-  --CertDir "$aqui/ApiServer/cert" --PortFile "$tmp/porta" > "$tmp/api.log" 2>&1 &
+  --CertDir "$cert" --PortFile "$tmp/porta" > "$tmp/api.log" 2>&1 &
 pid=$!
 for _ in $(seq 600); do
   [ -s "$tmp/porta" ] && break
@@ -24,7 +27,7 @@ for _ in $(seq 600); do
 done
 [ -s "$tmp/porta" ] || { echo "the stand-in API did not start" >&2; cat "$tmp/api.log" >&2; exit 1; }
 
-cert-sync --quiet --user "$aqui/ApiServer/cert/api.crt"
+cert-sync --quiet --user "$cert/api.crt"
 export https_proxy="http://127.0.0.1:$(cat "$tmp/porta")"
 
 status=0

@@ -203,7 +203,9 @@ X509Certificate2 Certificado(string pasta)
     {
         Directory.CreateDirectory(pasta);
         using var rsa = RSA.Create(2048);
-        var pedido = new CertificateRequest("CN=gtiiot stand-in API", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+        // A name of its own, so a trust store that holds an older one still finds this one.
+        var pedido = new CertificateRequest("CN=gtiiot stand-in API " + Guid.NewGuid().ToString("N"),
+            rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
         var nomes = new SubjectAlternativeNameBuilder();
         foreach (var dominio in dominios)
         {

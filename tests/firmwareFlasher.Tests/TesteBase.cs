@@ -46,8 +46,8 @@ namespace firmwareFlasher.Tests
 
         /// <summary>
         /// Roda acao no primeiro form visível que satisfaz alvo assim que ele abrir, dentro do laço
-        /// modal que o mostrou. Se nenhum aparecer em 15 s, fecha o último form aberto, para que o
-        /// teste falhe em vez de travar.
+        /// modal que o mostrou. Se nenhum aparecer em 15 s, fecha os forms abertos, do último para
+        /// o primeiro, para que o teste falhe em vez de travar.
         /// </summary>
         protected static void AoAbrir(Func<Form, bool> alvo, Action<Form> acao)
         {
@@ -55,18 +55,20 @@ namespace firmwareFlasher.Tests
             var timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += delegate
             {
-                var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && alvo(f));
-                if (form is null && DateTime.Now > limite)
-                {
-                    form = Application.OpenForms.Cast<Form>().LastOrDefault();
-                    acao = f => f.Close();
-                }
-
+                var abertos = Application.OpenForms.Cast<Form>().ToList();
+                var form = abertos.FirstOrDefault(f => f.Visible && alvo(f));
                 if (form is not null)
                 {
-                    timer.Stop();
                     timer.Dispose();
                     acao(form);
+                }
+                else if (DateTime.Now > limite)
+                {
+                    abertos.LastOrDefault()?.Close();
+                    if (abertos.Count <= 1)
+                    {
+                        timer.Dispose();
+                    }
                 }
             };
             timer.Start();
