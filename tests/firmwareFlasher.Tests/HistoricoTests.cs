@@ -40,6 +40,18 @@ namespace firmwareFlasher.Tests
         }
 
         [Fact]
+        public void Login_EntradaGravadaSemServidorContaComoProducao()
+        {
+            File.WriteAllText(Path.Combine(frmMain.pathUserData, "historicoLogin.json"),
+                "[{\"Company\":\"antiga\",\"Username\":\"ze\",\"LastUsedAt\":\"2030-01-01T00:00:00+00:00\"}]");
+            using var login = new frmLogin();
+            login.Show();
+
+            Assert.Equal("antiga", Controle<ComboBox>(login, "txtEmpresa").Text);
+            Assert.Equal("ze", Controle<ComboBox>(login, "txtUsuario").Text);
+        }
+
+        [Fact]
         public void LoginAdm_ServidorTrocaCorUrlEHistorico()
         {
             Properties.Settings.Default.ServidorNome = "Desenvolvimento - Verde";
