@@ -75,7 +75,7 @@ namespace firmwareFlasher.Tests
         }
 
         /// <summary>
-        /// Fecha a próxima MessageBox e devolve o texto dela por meio de texto.
+        /// Fecha a próxima MessageBox e passa o texto dela a texto.
         /// </summary>
         protected static void FecharMensagem(Action<string> texto)
         {
@@ -127,11 +127,8 @@ namespace firmwareFlasher.Tests
         protected static DialogResult Entrar(Form login)
         {
             var entrar = Controle<Button>(login, "btnEntrar");
-            Aguardar(() =>
-            {
-                entrar.PerformClick();
-                return Task.FromResult(true);
-            });
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            entrar.PerformClick();
             Esperar(() => login.DialogResult == DialogResult.OK || entrar.Enabled);
             return login.DialogResult;
         }
