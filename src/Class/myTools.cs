@@ -611,16 +611,16 @@ namespace firmwareFlasher.Class
         /// <summary>
         /// Same case-insensitive de-duplication as SalvarUsuario, applied to the company file.
         /// </summary>
-        public static void SalvarEmpresa(string usuario)
+        public static void SalvarEmpresa(string empresa)
         {
             Directory.CreateDirectory(frmMain.pathUserData);
 
-            var usuarios = CarregarEmpresa();
-            if (!usuarios.Contains(usuario, StringComparer.OrdinalIgnoreCase))
+            var empresas = CarregarEmpresa();
+            if (!empresas.Contains(empresa, StringComparer.OrdinalIgnoreCase))
             {
-                usuarios.Add(usuario);
+                empresas.Add(empresa);
                 var json = JsonSerializer.Serialize(
-                    usuarios,
+                    empresas,
                     new JsonSerializerOptions { WriteIndented = true });
 
                 File.WriteAllText(arquivoEmpresa, json);
