@@ -19,10 +19,10 @@ namespace firmwareFlasher.Forms
             myTools.titForm(this, "Login", "");
 
             //*** REGISTRAR OS EVENTOS QUE SERÃO UTILIZADOS PARA ESTE FORM
-            this.Load += new System.EventHandler(Form1_Load);
-            this.FormClosing += new FormClosingEventHandler(Form1_FormClosing);
+            this.Load += new System.EventHandler(frmLogin_Load);
+            this.FormClosing += new FormClosingEventHandler(frmLogin_FormClosing);
 
-            this.Shown += FrmMain_Shown;
+            this.Shown += frmLogin_Shown;
             // Picking a company by hand resets the user list to that company's stored users and
             // selects the first one. Any user already typed is dropped.
             txtEmpresa.SelectedIndexChanged += delegate
@@ -42,12 +42,12 @@ namespace firmwareFlasher.Forms
             myTools.SetBaseUrl();
         }
 
-        private void FrmMain_Shown(object sender, EventArgs e)
+        private void frmLogin_Shown(object sender, EventArgs e)
         {
 
         }
 
-        private void Form1_FormClosing(object sender, FormClosingEventArgs e)
+        private void frmLogin_FormClosing(object sender, FormClosingEventArgs e)
         {
             // Settings are saved on success and on a plain window close. They are skipped only
             // when Sair set Cancel.
@@ -59,7 +59,7 @@ namespace firmwareFlasher.Forms
             }
         }
 
-        private void Form1_Load(object sender, EventArgs e)
+        private void frmLogin_Load(object sender, EventArgs e)
         {
             myTools.titForm(this, "Login", "");
             frmMain.servidorIdx = 0;

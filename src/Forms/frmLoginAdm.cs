@@ -13,8 +13,8 @@ namespace firmwareFlasher.Forms
         {
             InitializeComponent();
             myTools.titForm(this, "Login", "");
-            this.Load += new System.EventHandler(Form1_Load);
-            this.FormClosing += new FormClosingEventHandler(Form1_FormClosing);
+            this.Load += new System.EventHandler(frmLoginAdm_Load);
+            this.FormClosing += new FormClosingEventHandler(frmLoginAdm_FormClosing);
             // There is no loading guard here. PopulateUsers keeps the current user text, so extra
             // calls while loading do not lose it.
             cboEmpresa.SelectedIndexChanged += delegate { PopulateUsers(); };
@@ -22,7 +22,7 @@ namespace firmwareFlasher.Forms
         private string usuario = "";
         private string empresa = "";
 
-        private void Form1_FormClosing(object? sender, FormClosingEventArgs e)
+        private void frmLoginAdm_FormClosing(object? sender, FormClosingEventArgs e)
         {
             if (this.DialogResult != DialogResult.Cancel)
             {
@@ -33,7 +33,7 @@ namespace firmwareFlasher.Forms
             }
         }
 
-        private void Form1_Load(object? sender, EventArgs e)
+        private void frmLoginAdm_Load(object? sender, EventArgs e)
         {
             myTools.titForm(this, "Login", "");
 
