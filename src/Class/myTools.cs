@@ -75,13 +75,10 @@ namespace firmwareFlasher.Class
             using var response = await SendGetAsync(rota, tokenParaRequisicao);
             var retorno = await response.Content.ReadAsStringAsync();
 
-            bool tokenInvalido =
-                (response.StatusCode == HttpStatusCode.Unauthorized);
-
             // On 401 the token is forcibly refreshed, which may prompt for credentials, and the
             // request is retried exactly once. If renewal fails, the original 401 falls through to
             // the error below.
-            if (tokenInvalido)
+            if (response.StatusCode == HttpStatusCode.Unauthorized)
             {
                 bool renovado = await EnsureAccessTokenAsync(forceRefresh: true);
 

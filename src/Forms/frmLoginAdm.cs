@@ -106,8 +106,7 @@ namespace firmwareFlasher.Forms
                 // Monta a URL completa
                 string url =$"https://{empresa}{frmMain.baseUrl}auth/login";
 
-                mAuth d = new mAuth { username = usuario, password = senha };
-                string jsonPayload = System.Text.Json.JsonSerializer.Serialize(d);
+                string jsonPayload = System.Text.Json.JsonSerializer.Serialize(new mAuth { username = usuario, password = senha });
                 // Envia a POST
                 string responseBody = await myTools.PostAsync(url, jsonPayload) ;
 
