@@ -145,7 +145,7 @@ namespace firmwareFlasher.Forms
         {
             // Enter submits only when a password is present. The other fields are checked in the
             // click handler.
-            if (e.KeyChar == (char)13 && txtSenha.Text.Length > 0)
+            if (e.KeyChar == (char)Keys.Enter && txtSenha.Text.Length > 0)
             {
                 this.btnEntrar.PerformClick();
             }

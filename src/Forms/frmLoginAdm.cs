@@ -144,7 +144,7 @@ Fim:
 
         private void txtSenha_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (e.KeyChar == (char)13 && txtSenha.Text.Length > 0)
+            if (e.KeyChar == (char)Keys.Enter && txtSenha.Text.Length > 0)
             {
                 this.btnEntrar.PerformClick();
             }
